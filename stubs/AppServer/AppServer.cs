@@ -55,9 +55,11 @@ namespace AppServer
             return stored;
         }
 
-        object[] Answer(string operation, object[] data)
+        int Answer(string operation, object[] data, out object[] dataOut, out string error)
         {
-            return new object[] { operation, user, company, data };
+            dataOut = new object[] { operation, user, company, data };
+            error = "";
+            return 0;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -138,7 +140,8 @@ namespace AppServer
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
             Log("Generic", (object)pDataIN);
-            pDataOUT = Answer("Generic", pDataIN);
+            string error;
+            Answer("Generic", pDataIN, out pDataOUT, out error);
             return pDataIN.Length;
         }
 
@@ -176,33 +179,25 @@ namespace AppServer
             Log("EjecutarSQL", (object)pDataIN);
             if (pDataIN == null || pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
                 throw new FaultException("EjecutarSQL needs an SQL text");
-            pDataOUT = Answer("EjecutarSQL", pDataIN);
-            pStError = "";
-            return 0;
+            return Answer("EjecutarSQL", pDataIN, out pDataOUT, out pStError);
         }
 
         public int Procesar(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
             Log("Procesar", (object)pDataIn);
-            pDataOut = Answer("Procesar", pDataIn);
-            pStError = "";
-            return 0;
+            return Answer("Procesar", pDataIn, out pDataOut, out pStError);
         }
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
             Log("Progreso", (object)pDataIn);
-            pDataOut = Answer("Progreso", pDataIn);
-            pStError = "";
-            return 0;
+            return Answer("Progreso", pDataIn, out pDataOut, out pStError);
         }
 
         public int Simulacion(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
             Log("Simulacion", (object)pDataIn);
-            pDataOut = Answer("Simulacion", pDataIn);
-            pStError = "";
-            return 0;
+            return Answer("Simulacion", pDataIn, out pDataOut, out pStError);
         }
     }
 }
