@@ -83,8 +83,9 @@ namespace AppServerClient
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Every call replaces the channel without closing the old one. The two values are kept
-            // so InicializaServer can rebuild the channel later.
+            // Every call aborts the old channel and replaces it. The two values are kept so
+            // InicializaServer can rebuild the channel later.
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerWcfContract>(valueA, valueB).Channel;
         }
 
@@ -136,21 +137,11 @@ namespace AppServerClient
             }
             catch (TimeoutException tie)
             {
-                // Unlike most calls, ApplyUpdates and GetRecords also reconnect and retry on
-                // timeout. The update may then be sent twice if the first attempt reached the
-                // server.
+                // Unlike most calls, ApplyUpdates and GetRecords also reconnect on timeout. The
+                // update is not sent again, because the first attempt may have reached the server.
                 InicializaServer();
 
-                loReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (loReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return loReturn;
-                }
+                throw new COMException(tie.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -635,8 +626,8 @@ namespace AppServerClient
             }
             catch (CommunicationException ce)
             {
-                // The input is cast again after reconnecting, and the SQL is sent a second time;
-                // this is the same for timeouts below.
+                // The input is cast again after reconnecting, and the SQL is sent a second time.
+                // After a timeout below it is not, because the server may still be running it.
                 InicializaServer();
 
                 object[] l_data_in_IN = (object[])pDataIN;
@@ -656,15 +647,7 @@ namespace AppServerClient
             {
                 InicializaServer();
 
-                 object[] l_data_in_IN = (object[])pDataIN;
-                 object[] p_data_out_2;
-                 int miReturn2;
-
-                 miReturn2 = com.EjecutarSQL(l_data_in_IN, out p_data_out_2, out pStError);
-               
-                pDataOUT = p_data_out_2;
-
-                return miReturn2;
+                throw new COMException(tie.GetType().FullName + "  " + Message);
 
             }
             catch (Exception e)

@@ -1,9 +1,13 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.ServiceModel.Dispatcher;
+using System.Text;
+using System.Threading;
 using AppServer;
 using AppServerClient;
 using Xunit;
@@ -49,6 +53,46 @@ public class AppServerProxyTests : IDisposable
         host = AppServerStub.Open(port);
     }
 
+    // Holds the server's first call of one operation longer than the proxy's channel waits, and
+    // counts how often the server received that operation; the server prints a line for each call.
+    class SlowServerLog : TextWriter
+    {
+        readonly string operation;
+        readonly ManualResetEventSlim released = new ManualResetEventSlim();
+        public int Received;
+
+        public SlowServerLog(string operation) { this.operation = operation + "("; }
+
+        public override Encoding Encoding { get { return Encoding.UTF8; } }
+
+        public override void WriteLine(string line)
+        {
+            if (line.StartsWith(operation) && Interlocked.Increment(ref Received) == 1)
+                released.Wait(TimeSpan.FromSeconds(3));
+        }
+
+        public void Release() { released.Set(); }
+    }
+
+    int ServerCallsWhenTheProxyTimesOut(string operation, Action call)
+    {
+        object channel = typeof(AppServerProxy).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(proxy);
+        ((IContextChannel)channel).OperationTimeout = TimeSpan.FromSeconds(1);
+        SlowServerLog log = new SlowServerLog(operation);
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            Assert.Throws<COMException>(call);
+        }
+        finally
+        {
+            log.Release();
+            Console.SetOut(console);
+        }
+        return log.Received;
+    }
+
     [Fact]
     public void ConnectAndLogIn()
     {
@@ -80,6 +124,9 @@ public class AppServerProxyTests : IDisposable
         proxy.AS_Execute("Data", "BORRAR", ref parameters, ref ownerData);
         Assert.Equal("Data: BORRAR", ownerData);
         Assert.Equal(parameters, proxy.AS_GetParams("Data", ref ownerData));
+
+        // The server may have applied an update whose answer timed out, so it is not sent again.
+        Assert.Equal(1, ServerCallsWhenTheProxyTimesOut("AS_ApplyUpdates", () => proxy.AS_ApplyUpdates("Slow", rows, 0, out errorCount, ref ownerData)));
     }
 
     [Fact]
@@ -102,6 +149,7 @@ public class AppServerProxyTests : IDisposable
         Assert.Equal(0, proxy.EjecutarSQL(sql, out dataOut, out error));
         Assert.Equal(new object[] { "EjecutarSQL", "ana", "", sql }, dataOut);
         Assert.Equal("", error);
+        Assert.Equal(1, ServerCallsWhenTheProxyTimesOut("EjecutarSQL", () => proxy.EjecutarSQL(sql, out dataOut, out error)));
     }
 
     [Fact]
@@ -141,6 +189,8 @@ public class AppServerProxyTests : IDisposable
         DropConnection();
         Assert.Equal(new object[] { new object[] { 1 } }, proxy.AS_GetRecords("Retry", -1, out recsOut, 0, "", ref parameters, ref ownerData));
         DropConnection();
+        // Mono shows the drop as a timeout, so EjecutarSQL reconnects and reports it without resending.
+        Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         Assert.Equal(0, proxy.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         Assert.Equal("ana", ((object[])dataOut)[1]);
         DropConnection();
