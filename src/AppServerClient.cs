@@ -15,7 +15,7 @@ namespace AppServerClient
     [ComVisible(true)]
     public interface IAppServerProxy
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         [return: MarshalAs(UnmanagedType.I4)]
         int ProgramLogin([MarshalAs(UnmanagedType.Struct)] object p_data_in, [MarshalAs(UnmanagedType.Struct)] out object p_data_out, [MarshalAs(UnmanagedType.BStr)] out string p_txtError);
@@ -56,8 +56,8 @@ namespace AppServerClient
 
         object g_data_in, g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         public AppServerProxy()
         {
@@ -69,7 +69,7 @@ namespace AppServerClient
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin returns 0 on a communication or timeout error, so only a server reply
             // of 1 counts as failure here; a dropped connection during re-login lets the retry go
             // ahead on the new channel.
@@ -79,14 +79,14 @@ namespace AppServerClient
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Every call aborts the old channel and replaces it. The two values are kept so
             // InicializaServer can rebuild the channel later.
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IAppServerWcfContract>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IAppServerWcfContract>(host, port).Channel;
         }
 
         #region IAppServer Members
