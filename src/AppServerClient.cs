@@ -162,7 +162,7 @@ namespace AppServerClient
 
             // Any non-array value, including the empty string set above, is wrapped into a
             // one-element array because the contract takes object[] by ref.
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 Parameters = (object[])Params;
             }
@@ -546,9 +546,7 @@ namespace AppServerClient
         {
             try
             {
-                object[] pDataIN_Aux = (object[])pDataIN;
-                int miRes = com.GenerarRMT(pDataIN_Aux);
-                return miRes;
+                return com.GenerarRMT((object[])pDataIN);
 
 
             }
@@ -577,8 +575,7 @@ namespace AppServerClient
 
             try
             {
-                object[] pDataIN_Aux = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN_Aux);
+                com.AsignaEmpresa((object[])pDataIN);
 
 
             }
