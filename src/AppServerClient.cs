@@ -803,7 +803,7 @@ namespace AppServerClient
         }
         #endregion
 
-        #region Destructor
+        #region IDisposable Members
         /// <summary>
         /// A faulted channel has to be aborted, because Close on a faulted channel throws; any
         /// other state is closed gracefully.
